@@ -1,0 +1,18 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+public partial class AboutUs : System.Web.UI.Page
+{
+    /// <summary>
+    /// Static page with no server-side logic.
+    /// </summary>
+    protected void Page_Load(object sender, EventArgs e)
+    {
+
+    }
+}
