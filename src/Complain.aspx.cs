@@ -40,7 +40,7 @@ public partial class Complain : System.Web.UI.Page
                 fnGenerateComplainNum();
                 InsertComplaintData();
                 fnSendConfirmation();
-                Response.Redirect("ComplaintSuccessful.aspx");
+                Response.Redirect("FIRSuccessful.aspx");
             }
             else if (fnCheckPanAvailability())
             {
@@ -48,7 +48,7 @@ public partial class Complain : System.Web.UI.Page
                 fnGenerateComplainNum();
                 InsertComplaintData();
                 fnSendConfirmation();
-                Response.Redirect("ComplaintSuccessful.aspx");
+                Response.Redirect("FIRSuccessful.aspx");
             }
             else if (fnCheckDLAvailability())
             {
@@ -56,7 +56,7 @@ public partial class Complain : System.Web.UI.Page
                 fnGenerateComplainNum();
                 InsertComplaintData();
                 fnSendConfirmation();
-                Response.Redirect("ComplaintSuccessful.aspx");
+                Response.Redirect("FIRSuccessful.aspx");
             }
             else if (fnCheckPassAvailability())
             {
@@ -64,7 +64,7 @@ public partial class Complain : System.Web.UI.Page
                 fnGenerateComplainNum();
                 InsertComplaintData();
                 fnSendConfirmation();
-                Response.Redirect("ComplaintSuccessful.aspx");
+                Response.Redirect("FIRSuccessful.aspx");
             }
         }
         else
@@ -408,19 +408,19 @@ public partial class Complain : System.Web.UI.Page
     {
         TextBoxFN.Text = string.Empty;
         TextBoxDOB.Text = string.Empty;
-        DropDownListGender.SelectedItem.Text = "--------Select Gender--------";
+        DropDownListGender.SelectedIndex = 0;
         TextBoxEM.Text = string.Empty;
-        DropDownListID.SelectedItem.Text = "--------Select ID Proof--------";
+        DropDownListID.SelectedIndex = 0;
         TextBoxIDNum.Text = string.Empty;
         TextBoxAltMob.Text = string.Empty;
         TextBoxAdd.Text = string.Empty;
-        DropDownListState.SelectedItem.Text = "--------Select State--------";
-        DropDownListCity.SelectedItem.Text = "--------Select City--------";
+        DropDownListState.SelectedIndex = 0;
+        DropDownListCity.SelectedIndex = 0;
         TextBoxPin.Text = string.Empty;
         TextBoxDOO.Text = string.Empty;
         TextBoxPOO.Text = string.Empty;
-        DropDownListStateO.SelectedItem.Text = "--------Select State--------";
-        DropDownListCityO.SelectedItem.Text = "--------Select City--------";
+        DropDownListStateO.SelectedIndex = 0;
+        DropDownListCityO.SelectedIndex = 0;
         TextBoxCompany.Text = string.Empty;
         TextBoxModel.Text = string.Empty;
         TextBoxIMEI.Text = string.Empty;

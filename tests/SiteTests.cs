@@ -20,6 +20,28 @@ public class SiteTests : IClassFixture<Site>
         return browser;
     }
 
+    static Dictionary<string, string> Complaint(string proof, string number)
+    {
+        return new Dictionary<string, string>
+        {
+            ["TextBoxFN"] = "Ravi Kumar", ["TextBoxDOB"] = "01/01/1990", ["DropDownListGender"] = "Male", ["TextBoxEM"] = "ravi.kumar@gmail.com",
+            ["DropDownListID"] = proof, ["TextBoxIDNum"] = number, ["TextBoxAltMob"] = "9876543210", ["TextBoxAdd"] = "12 MG Road",
+            ["DropDownListState"] = "Maharashtra", ["DropDownListCity"] = "Pune", ["TextBoxPin"] = "411001", ["TextBoxDOO"] = "10/12/2026",
+            ["TextBoxPOO"] = "Bus stop", ["DropDownListStateO"] = "Karnataka", ["DropDownListCityO"] = "Bengaluru", ["TextBoxCompany"] = "Nokia",
+            ["TextBoxModel"] = "3310", ["TextBoxIMEI"] = "356938035643809", ["TextBoxMob"] = "9123456780", ["TextBoxSPN"] = "Airtel",
+            ["TextBoxDes"] = "Stolen on the bus", ["CheckBox1"] = "on",
+        };
+    }
+
+    // Files a complaint through Complain.aspx and gives the number the success page shows.
+    static string FileComplaint(Browser browser, string proof = "Aadhaar Card", string number = "123456789012")
+    {
+        browser.Get("Complain.aspx");
+        browser.Post("ButSubmit", Complaint(proof, number));
+        Assert.EndsWith("/FIRSuccessful.aspx", browser.Url.AbsolutePath);
+        return browser.Text("LblComplainNum");
+    }
+
     [Fact]
     public void StaticPagesOpenAndHomeLinksToTheRest()
     {
@@ -66,5 +88,62 @@ public class SiteTests : IClassFixture<Site>
         browser.Post("getUpdate", new Dictionary<string, string> { ["txtInput"] = "99999", ["TextBox1"] = "Ravi Kumar" });
         Assert.Equal("Record not found....", browser.Text("Status"));
         Assert.Contains("color:Red", browser.Page);
+    }
+
+    [Fact]
+    public void FilingAComplaintStoresItAndShowsItsNumber()
+    {
+        string expected = (int.Parse(site.Query("select ifnull(max(ComplainNum), 9999) from ComplaintData")) + 1).ToString();
+        string number = FileComplaint(LogIn("ravi", "ravi@123"));
+        Assert.Equal(expected, number);
+        Assert.Equal("10000", site.Query("select min(ComplainNum) from ComplaintData"));
+        Assert.Equal("Ravi Kumar|9123456780|Airtel|Stolen on the bus", site.Query(
+            "select FullName || '|' || Mobile || '|' || Subject || '|' || SubDes from ComplaintData where ComplainNum = @p0", number));
+        Assert.Equal("Male|Aadhaar Card|123456789012|Pune|Bengaluru|356938035643809|Stolen on the bus", site.Query(
+            "select Gender || '|' || IDProof || '|' || IDNumber || '|' || City || '|' || CityOO || '|' || IMEI || '|' || BriefDes from StolenMobComplaint where ComplainNum = @p0", number));
+    }
+
+    [Fact]
+    public void ComplainPageAsksAVisitorToLogIn()
+    {
+        var visitor = new Browser();
+        visitor.Get("Complain.aspx");
+        Assert.Equal("Login to complain stolen mobile", visitor.Text("LogInStatus"));
+        Assert.Matches("<input [^>]*name=\"Redirectbut\"[^>]*Login.aspx", visitor.Page);
+        Assert.Null(visitor.Text("TextBoxFN"));
+    }
+
+    [Fact]
+    public void ComplaintIsFiledOnlyWithTheBoxCheckedAndAVerifiedProof()
+    {
+        var browser = LogIn("ravi", "ravi@123");
+        browser.Get("Complain.aspx");
+        var form = Complaint("Aadhaar Card", "123456789012");
+        form.Remove("CheckBox1");
+        browser.Post("ButSubmit", form);
+        Assert.Equal("Please check the box to continue", browser.Text("CheckStatus"));
+        string count = site.Query("select count(*) from StolenMobComplaint");
+        browser.Post("ButSubmit", Complaint("Pan Card", "123456789012"));
+        Assert.Equal("Pan Card not verified", browser.Text("lblstatus"));
+        Assert.Equal(count, site.Query("select count(*) from StolenMobComplaint"));
+        foreach (var proof in new[] { "Pan Card|ABCDE1234F", "Driving Licence|MH0120150001234", "Passport|J8369854" })
+        {
+            string number = FileComplaint(browser, proof.Split('|')[0], proof.Split('|')[1]);
+            Assert.Equal(proof, site.Query("select IDProof || '|' || IDNumber from StolenMobComplaint where ComplainNum = @p0", number));
+        }
+    }
+
+    [Fact]
+    public void CancelEmptiesTheComplaintForm()
+    {
+        var browser = LogIn("ravi", "ravi@123");
+        browser.Get("Complain.aspx");
+        browser.Post("Butcancel", Complaint("Passport", "J8369854"));
+        Assert.Equal("", browser.Text("TextBoxFN"));
+        Assert.Equal("", browser.Text("TextBoxIMEI"));
+        foreach (var list in new[] { "Gender|Gender", "ID|ID Proof", "State|State", "City|City", "StateO|State", "CityO|City" })
+            Assert.Equal("--------Select " + list.Split('|')[1] + "--------", browser.Selected("DropDownList" + list.Split('|')[0]));
+        Assert.Contains(">Male</option>", browser.Page);
+        Assert.Contains(">Passport</option>", browser.Page);
     }
 }
