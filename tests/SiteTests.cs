@@ -42,6 +42,17 @@ public class SiteTests : IClassFixture<Site>
         return browser.Text("LblComplainNum");
     }
 
+    // Admin opens the complaint from Users.aspx's link and records a status for it.
+    static Browser RecordStatus(string number, string status)
+    {
+        var admin = LogIn("Admin", "Admin");
+        var link = System.Text.RegularExpressions.Regex.Match(admin.Page, "<td>" + number + "</td>.*?href=\"(SelectedComplain.aspx\\?ComplainID=\\d+)\"");
+        admin.Get(link.Groups[1].Value);
+        Assert.Equal(number, admin.Text("txtComplainNum"));
+        admin.Post("BtnSubmit", new Dictionary<string, string> { ["txtStatus"] = status });
+        return admin;
+    }
+
     [Fact]
     public void StaticPagesOpenAndHomeLinksToTheRest()
     {
@@ -145,5 +156,36 @@ public class SiteTests : IClassFixture<Site>
             Assert.Equal("--------Select " + list.Split('|')[1] + "--------", browser.Selected("DropDownList" + list.Split('|')[0]));
         Assert.Contains(">Male</option>", browser.Page);
         Assert.Contains(">Passport</option>", browser.Page);
+    }
+
+    [Fact]
+    public void AdminOpensAListedComplaintAndRecordsItsStatus()
+    {
+        string number = FileComplaint(LogIn("ravi", "ravi@123"));
+        string id = site.Query("select ComplainID from ComplaintData where ComplainNum = @p0", number);
+        var admin = LogIn("Admin", "Admin");
+        Assert.Matches("<td>" + number + "</td><td>Ravi Kumar</td>.*?href=\"SelectedComplain.aspx\\?ComplainID=" + id + "\"", admin.Page);
+        admin.Get("SelectedComplain.aspx?ComplainID=" + id);
+        Assert.Equal(new[] { number, "Ravi Kumar", "9123456780", "Airtel", "Stolen on the bus" },
+            new[] { "txtComplainNum", "txtFullName", "txtMobile", "txtSubject", "txtDescription" }.Select(admin.Text));
+        admin.Post("BtnCancel", new Dictionary<string, string> { ["txtStatus"] = "Phone traced" });
+        Assert.Equal("", admin.Text("txtStatus"));
+        Assert.Equal("", admin.Text("txtFullName"));
+        admin = RecordStatus(number, "Phone traced");
+        Assert.Equal("Status of the complain is updated.", admin.Text("Lblstatus"));
+        Assert.Equal("", admin.Text("txtComplainNum"));
+        Assert.Equal("Ravi Kumar|Phone traced", site.Query("select FullName || '|' || UpStatus from UpdateStatus where ComplainNum = @p0", number));
+    }
+
+    [Fact]
+    public void TrackingAComplaintShowsItsRecordedStatus()
+    {
+        var browser = LogIn("ravi", "ravi@123");
+        string number = FileComplaint(browser);
+        RecordStatus(number, "Handed to the police");
+        browser.Get("Login.aspx");
+        browser.Post("getUpdate", new Dictionary<string, string> { ["txtInput"] = number, ["TextBox1"] = "Ravi Kumar" });
+        Assert.Equal("Record found....", browser.Text("Status"));
+        Assert.Contains("<td>Handed to the police</td>", browser.Page);
     }
 }
