@@ -188,4 +188,31 @@ public class SiteTests : IClassFixture<Site>
         Assert.Equal("Record found....", browser.Text("Status"));
         Assert.Contains("<td>Handed to the police</td>", browser.Page);
     }
+
+    // The saved mails that name that complaint number.
+    string[] Mails(string number)
+    {
+        return Directory.GetFiles(Path.Combine(site.Data, "mail")).Select(File.ReadAllText)
+            .Where(mail => mail.Contains("Your Complaint Number is: " + number + "\r\n")).ToArray();
+    }
+
+    [Fact]
+    public void ConfirmationMailIsSavedWithTheComplaintNumber()
+    {
+        var mail = Assert.Single(Mails(FileComplaint(LogIn("ravi", "ravi@123"))));
+        Assert.Contains("\r\nTo: ravi.kumar@gmail.com\r\n", mail);
+        Assert.Contains("\r\nSubject: Your stolen mobile complain confirmation.\r\n", mail);
+    }
+
+    [Fact]
+    public void MailGoesOnlyToGmailYahooAndOutlookAddresses()
+    {
+        foreach (var user in new[] { "asha@yahoo.in", "john@outlook.com", "lee@example.org" })
+        {
+            site.Query("insert into Users (UserName, Password, Email) values (@p0, @p1, @p0)", user, "secret");
+            string number = FileComplaint(LogIn(user, "secret"));
+            Assert.Equal(number, site.Query("select ComplainNum from ComplaintData where ComplainNum = @p0", number));
+            Assert.Equal(user.EndsWith("example.org") ? 0 : 1, Mails(number).Count(mail => mail.Contains("\r\nTo: " + user + "\r\n")));
+        }
+    }
 }
