@@ -76,8 +76,7 @@ class SqlServerStandIn
                         ReadParameter(r, out _);
                         while (r.BaseStream.Position < message.Length)
                         {
-                            string name;
-                            object value = ReadParameter(r, out name);
+                            object value = ReadParameter(r, out string name);
                             parameters[name] = value;
                         }
                     }
@@ -98,32 +97,26 @@ class SqlServerStandIn
     static byte[] ReadMessage(Stream s, out int type)
     {
         var message = new MemoryStream();
-        var header = new byte[8];
+        byte[] header, body;
+        type = 0;
         do
         {
-            if (!Fill(s, header))
-            {
-                type = 0;
+            if ((header = Read(s, 8)) == null || (body = Read(s, (header[2] << 8 | header[3]) - 8)) == null)
                 return null;
-            }
-            var body = new byte[(header[2] << 8 | header[3]) - 8];
-            if (!Fill(s, body))
-            {
-                type = 0;
-                return null;
-            }
+            type = header[0];
             message.Write(body, 0, body.Length);
         } while ((header[1] & 0x01) == 0);
-        type = header[0];
         return message.ToArray();
     }
 
-    static bool Fill(Stream s, byte[] buffer)
+    // Exactly count bytes, or null at the end of the stream.
+    static byte[] Read(Stream s, int count)
     {
-        for (int done = 0, n; done < buffer.Length; done += n)
-            if ((n = s.Read(buffer, done, buffer.Length - done)) <= 0)
-                return false;
-        return true;
+        var buffer = new byte[count];
+        for (int done = 0, n; done < count; done += n)
+            if ((n = s.Read(buffer, done, count - done)) <= 0)
+                return null;
+        return buffer;
     }
 
     static void WriteMessage(Stream s, byte[] reply)
@@ -149,13 +142,6 @@ class SqlServerStandIn
             r.ReadByte();
             int length = r.ReadByte();
             return length == 0 ? null : length == 8 ? r.ReadInt64() : length == 4 ? r.ReadInt32() : length == 2 ? r.ReadInt16() : (object)(long)r.ReadByte();
-        }
-        if (type == 0x63)
-        {
-            r.ReadInt32();
-            r.ReadBytes(5);
-            int length = r.ReadInt32();
-            return length == -1 ? null : Encoding.Unicode.GetString(r.ReadBytes(length));
         }
         if (type != 0xE7)
             throw new NotSupportedException("parameter type 0x" + type.ToString("X2"));
