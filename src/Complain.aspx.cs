@@ -110,7 +110,7 @@ public partial class Complain : System.Web.UI.Page
         }
         catch (Exception)
         {
-
+            throw;
         }
         finally
         {
@@ -150,7 +150,7 @@ public partial class Complain : System.Web.UI.Page
         }
         catch (Exception)
         {
-
+            throw;
         }
         finally
         {
@@ -190,7 +190,7 @@ public partial class Complain : System.Web.UI.Page
         }
         catch (Exception)
         {
-
+            throw;
         }
         finally
         {
@@ -230,7 +230,7 @@ public partial class Complain : System.Web.UI.Page
         }
         catch (Exception)
         {
-
+            throw;
         }
         finally
         {
@@ -271,7 +271,7 @@ public partial class Complain : System.Web.UI.Page
         }
         catch (Exception)
         {
-
+            throw;
         }
         finally
         {
@@ -306,7 +306,7 @@ public partial class Complain : System.Web.UI.Page
         }
         catch (Exception)
         {
-
+            throw;
         }
         finally
         {
@@ -339,7 +339,7 @@ public partial class Complain : System.Web.UI.Page
         }
         catch (Exception)
         {
-
+            throw;
         }
         finally
         {

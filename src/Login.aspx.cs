@@ -83,7 +83,7 @@ public partial class Login : System.Web.UI.Page
         }
         catch (Exception)
         {
-
+            throw;
         }
         finally
         {

@@ -52,7 +52,7 @@ public partial class SelectedComplain : System.Web.UI.Page
         }
         catch (Exception)
         {
-
+            throw;
         }
         finally
         {

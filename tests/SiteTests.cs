@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using Xunit;
 
 public class SiteTests : IClassFixture<Site>
@@ -51,6 +53,15 @@ public class SiteTests : IClassFixture<Site>
         Assert.Equal(number, admin.Text("txtComplainNum"));
         admin.Post("BtnSubmit", new Dictionary<string, string> { ["txtStatus"] = status });
         return admin;
+    }
+
+    // Runs the step while the database refuses every insert into that table.
+    Exception Refused(string table, Action step)
+    {
+        site.Query("create trigger Refuse before insert on " + table + " begin select raise(abort, 'refused'); end");
+        var failure = Record.Exception(step);
+        site.Query("drop trigger Refuse");
+        return failure;
     }
 
     [Fact]
@@ -112,6 +123,9 @@ public class SiteTests : IClassFixture<Site>
             "select FullName || '|' || Mobile || '|' || Subject || '|' || SubDes from ComplaintData where ComplainNum = @p0", number));
         Assert.Equal("Male|Aadhaar Card|123456789012|Pune|Bengaluru|356938035643809|Stolen on the bus", site.Query(
             "select Gender || '|' || IDProof || '|' || IDNumber || '|' || City || '|' || CityOO || '|' || IMEI || '|' || BriefDes from StolenMobComplaint where ComplainNum = @p0", number));
+        var browsers = new[] { LogIn("ravi", "ravi@123"), LogIn("ravi", "ravi@123") };
+        foreach (var table in new[] { "StolenMobComplaint", "ComplaintData" })
+            Assert.IsType<HttpRequestException>(Refused(table, () => FileComplaint(browsers[0])));
     }
 
     [Fact]
@@ -171,6 +185,7 @@ public class SiteTests : IClassFixture<Site>
         admin.Post("BtnCancel", new Dictionary<string, string> { ["txtStatus"] = "Phone traced" });
         Assert.Equal("", admin.Text("txtStatus"));
         Assert.Equal("", admin.Text("txtFullName"));
+        Assert.IsType<HttpRequestException>(Refused("UpdateStatus", () => admin.Post("BtnSubmit", new Dictionary<string, string> { ["txtStatus"] = "Lost" })));
         admin = RecordStatus(number, "Phone traced");
         Assert.Equal("Status of the complain is updated.", admin.Text("Lblstatus"));
         Assert.Equal("", admin.Text("txtComplainNum"));
