@@ -28,43 +28,49 @@ public partial class Complain : System.Web.UI.Page
         }
     }
 
+    // One complaint is filed at a time, as its number is the highest one stored plus one.
+    static readonly object ComplainNumLock = new object();
+
     protected void ButSubmit_Click(object sender, EventArgs e)
     {
         if (CheckBox1.Checked == true)
         {
             CheckStatus.Visible = false;
 
-            if (fnCheckAadhaarAvailability())
+            lock (ComplainNumLock)
             {
-                InsertStolenMobDetails();
-                fnGenerateComplainNum();
-                InsertComplaintData();
-                fnSendConfirmation();
-                Response.Redirect("FIRSuccessful.aspx");
-            }
-            else if (fnCheckPanAvailability())
-            {
-                InsertStolenMobDetails();
-                fnGenerateComplainNum();
-                InsertComplaintData();
-                fnSendConfirmation();
-                Response.Redirect("FIRSuccessful.aspx");
-            }
-            else if (fnCheckDLAvailability())
-            {
-                InsertStolenMobDetails();
-                fnGenerateComplainNum();
-                InsertComplaintData();
-                fnSendConfirmation();
-                Response.Redirect("FIRSuccessful.aspx");
-            }
-            else if (fnCheckPassAvailability())
-            {
-                InsertStolenMobDetails();
-                fnGenerateComplainNum();
-                InsertComplaintData();
-                fnSendConfirmation();
-                Response.Redirect("FIRSuccessful.aspx");
+                if (fnCheckAadhaarAvailability())
+                {
+                    InsertStolenMobDetails();
+                    fnGenerateComplainNum();
+                    InsertComplaintData();
+                    fnSendConfirmation();
+                    Response.Redirect("FIRSuccessful.aspx");
+                }
+                else if (fnCheckPanAvailability())
+                {
+                    InsertStolenMobDetails();
+                    fnGenerateComplainNum();
+                    InsertComplaintData();
+                    fnSendConfirmation();
+                    Response.Redirect("FIRSuccessful.aspx");
+                }
+                else if (fnCheckDLAvailability())
+                {
+                    InsertStolenMobDetails();
+                    fnGenerateComplainNum();
+                    InsertComplaintData();
+                    fnSendConfirmation();
+                    Response.Redirect("FIRSuccessful.aspx");
+                }
+                else if (fnCheckPassAvailability())
+                {
+                    InsertStolenMobDetails();
+                    fnGenerateComplainNum();
+                    InsertComplaintData();
+                    fnSendConfirmation();
+                    Response.Redirect("FIRSuccessful.aspx");
+                }
             }
         }
         else

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading.Tasks;
 using Xunit;
 
 public class SiteTests : IClassFixture<Site>
@@ -124,6 +125,8 @@ public class SiteTests : IClassFixture<Site>
         Assert.Equal("Male|Aadhaar Card|123456789012|Pune|Bengaluru|356938035643809|Stolen on the bus", site.Query(
             "select Gender || '|' || IDProof || '|' || IDNumber || '|' || City || '|' || CityOO || '|' || IMEI || '|' || BriefDes from StolenMobComplaint where ComplainNum = @p0", number));
         var browsers = new[] { LogIn("ravi", "ravi@123"), LogIn("ravi", "ravi@123") };
+        var filed = browsers.Select(browser => Task.Run(() => FileComplaint(browser))).ToArray();
+        Assert.NotEqual(filed[0].Result, filed[1].Result);
         foreach (var table in new[] { "StolenMobComplaint", "ComplaintData" })
             Assert.IsType<HttpRequestException>(Refused(table, () => FileComplaint(browsers[0])));
     }
