@@ -408,6 +408,10 @@ public partial class Complain : System.Web.UI.Page
         {
             Console.Write(ex);
         }
+        finally
+        {
+            thecon.Close();
+        }
     }
 
     protected void Butcancel_Click(object sender, EventArgs e)

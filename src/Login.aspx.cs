@@ -136,5 +136,6 @@ public partial class Login : System.Web.UI.Page
             Status.Text = "Record not found....";
             Status.ForeColor = System.Drawing.Color.Red;
         }
+        Scon.Close();
     }
 }
