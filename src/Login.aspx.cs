@@ -123,8 +123,7 @@ public partial class Login : System.Web.UI.Page
         sqlComm.Parameters.AddWithValue("@ComplainNum", txtInput.Text);
         sqlComm.Parameters.AddWithValue("@FullName", TextBox1.Text);
         SqlDataReader sqlR = sqlComm.ExecuteReader();
-        bool sqlRead = sqlR.Read();
-        if (sqlRead)
+        if (sqlR.Read())
         {
             Status.Text = "Record found....";
             Status.ForeColor = System.Drawing.Color.Green;
